@@ -310,7 +310,7 @@ namespace TT_1000
                         // strings they point to lie later in the same block, so every field must
                         // be copied out before the finally frees it.
                         portInfo2Arr[i] = (PORT_INFO_2)Marshal.PtrToStructure(buffer, typeof(PORT_INFO_2));
-                        buffer = (IntPtr)(buffer.ToInt32() + Marshal.SizeOf(typeof(PORT_INFO_2)));
+                        buffer = (IntPtr)(buffer.ToInt64() + Marshal.SizeOf(typeof(PORT_INFO_2)));
                     }
                     buffer = IntPtr.Zero;
                 }
@@ -372,7 +372,7 @@ namespace TT_1000
                     for (int i = 0; i < pcReturned; ++i)
                     {
                         portInfo2Arr[i] = (PORT_INFO_2)Marshal.PtrToStructure(buffer, typeof(PORT_INFO_2));
-                        buffer = (IntPtr)(buffer.ToInt32() + Marshal.SizeOf(typeof(PORT_INFO_2)));
+                        buffer = (IntPtr)(buffer.ToInt64() + Marshal.SizeOf(typeof(PORT_INFO_2)));
                     }
                     buffer = IntPtr.Zero;
                 }
