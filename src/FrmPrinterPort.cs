@@ -212,15 +212,16 @@ namespace TT_1000
                 {
                     string name = mo.Properties["Name"].Value.ToString();
                     // Win32_PrintJob names have the form "printer, jobId". A name without a comma
-                    // throws, and the catch then returns false even if earlier jobs were already
+                    // throws, and the catch then returns false even if the job was already
                     // deleted.
                     int jobId = Convert.ToInt32(name.Split(Convert.ToChar(","))[1]);
+                    if (jobId == printJobID)
                     {
                         mo.Delete();
                         result = true;
                     }
                 }
-                // This is true only if at least one job was deleted.
+                // This is true only if the job was deleted.
                 return result;
             }
             catch (Exception ex)
@@ -251,7 +252,7 @@ namespace TT_1000
         {
             try
             {
-                // All queued print jobs are deleted before the port is changed.
+                // Only the job with id 0, if there is one, is deleted before the port is changed.
                 CancelPrintJob(0);
                 string printerName = string.Empty;
                 oManagementScope = new ManagementScope(ManagementPath.DefaultPath);
@@ -329,14 +330,14 @@ namespace TT_1000
                     info.Reserved = portInfo2Arr[i].Reserved;
                     result.Add(info);
                 }
-                // On any failure the method returns null rather than an empty list.
+                // On any failure the method returns an empty list.
                 return result;
             }
             catch (Exception ex)
             {
                 Console.WriteLine(string.Format("Error getting available ports: {0}", ex.Message));
                 Console.ReadLine();
-                return null;
+                return result;
             }
             finally
             {
@@ -392,7 +393,7 @@ namespace TT_1000
             {
                 Console.WriteLine(string.Format("Error getting available ports: {0}", ex.Message));
                 Console.ReadLine();
-                return null;
+                return portInfos;
             }
             finally
             {
@@ -482,7 +483,7 @@ namespace TT_1000
                 message += "richiedere un riavvio del computer!";
                 message += " Continuare?";
                 DialogResult result = MessageBox.Show(message, "", MessageBoxButtons.YesNo);
-                if (result == System.Windows.Forms.DialogResult.Yes)
+                if (result == System.Windows.Forms.DialogResult.Yes && !backgroundWorkerMain.IsBusy)
                 {
                     backgroundWorkerMain.RunWorkerAsync();
                 }
@@ -524,12 +525,12 @@ namespace TT_1000
         private void backgroundWorkerMain_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
             bt_chiudi.Enabled = true;
-            button1.Enabled = true;
+            button1.Enabled = PrinterInstalled;
             lb_spinner.Visible = false;
             lb_spinner.Text = "";
             img_spinner.Visible = false;
             label2.Visible = true;
-            bt_install.Visible = false;
+            bt_install.Visible = !PrinterInstalled;
             lb_usbport.Enabled = true;
             // Refilling the list after the install adds the ports to counter again.
             fillPortList(getPrinterPort());
@@ -653,9 +654,9 @@ namespace TT_1000
 
 
                     int printerStatus = getPrinterStatus();
-                    // Success is taken to be status 2 at this moment. Any other value, including
+                    // Success is taken to be status 3 (idle) at this moment. Any other value, including
                     // -1 for a missing printer, leaves stampaOK false and starts the port loop.
-                    if (printerStatus == 2)
+                    if (printerStatus == 3)
                     {
                         stampaOK = true;
                         string finaleReport = "Test stampante " + setPort + " su porta: " + startPort + " Andato a buon fine!";
@@ -680,7 +681,7 @@ namespace TT_1000
             if (stampaOK == false)
             {
                 // Every USB port is tried in list order, including the one already tried above.
-                // The loop stops at the first port that reports status 2, and each port costs
+                // The loop stops at the first port that reports status 3, and each port costs
                 // about 15.2 s of sleeps.
                 List<string> USBPorts = getUSBPorts();
                 foreach (string porta in USBPorts)
@@ -711,7 +712,7 @@ namespace TT_1000
                             backgroundWorkerTestPrint.ReportProgress(50, report);
                             System.Threading.Thread.Sleep(14000);
                             int printerStatus = getPrinterStatus();
-                            if (printerStatus == 2)
+                            if (printerStatus == 3)
                             {
                                 stampaOK = true;
                                 string finaleReport = "Test stampante " + setPort + " su porta: " + porta + " Andato a buon fine!";

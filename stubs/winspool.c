@@ -1,6 +1,7 @@
 /* Stand-in for Windows' winspool.drv: EnumPortsA at level 2 lists the ports named in the file
  * "ports" of the machine folder ($STUBS_MACHINE), one port name a line. The PORT_INFO_2 records
- * come first in the caller's buffer, then the strings they point to. */
+ * come first in the caller's buffer, then the strings they point to. A "ports" that can't be
+ * read (a folder, say) stands for a spooler that doesn't answer: the call fails. */
 #include <errno.h>
 #include <stdio.h>
 #include <stdlib.h>
@@ -8,6 +9,7 @@
 
 #define ERROR_INSUFFICIENT_BUFFER 122
 #define PORT_TYPE_WRITE 1
+#define RPC_S_SERVER_UNAVAILABLE 1722
 
 typedef struct {
     char *pPortName;
@@ -31,6 +33,11 @@ int EnumPortsA(const char *pName, int Level, unsigned char *pPorts, int cbBuf, i
         names[count][strcspn(names[count], "\r\n")] = '\0';
         if (names[count][0] != '\0')
             needed += sizeof(PORT_INFO_2) + strlen(names[count++]) + 1;
+    }
+    if (file && ferror(file)) {
+        fclose(file);
+        errno = RPC_S_SERVER_UNAVAILABLE;
+        return 0;
     }
     if (file)
         fclose(file);

@@ -117,11 +117,11 @@ namespace System.Management
             {
                 if (className == "Win32_Printer" && propertyName == "ExtendedPrinterStatus")
                 {
-                    // 2 (idle) when the printer is online and the device sits on its port, else 7 (offline).
+                    // 3 (idle) when the printer is online and the device sits on its port, else 7 (offline).
                     bool offline = string.Equals(Convert.ToString(Properties["WorkOffline"].Value), "True", StringComparison.OrdinalIgnoreCase);
                     string port = Convert.ToString(Properties["PortName"].Value);
                     bool device = Load("Win32_PnPEntity").Any(d => d.Properties.properties.ContainsKey("PortName") && Convert.ToString(d.Properties["PortName"].Value) == port);
-                    return !offline && device ? 2 : 7;
+                    return !offline && device ? 3 : 7;
                 }
                 return Properties[propertyName].Value;
             }

@@ -150,6 +150,15 @@ public class FrmPrinterPortTests : IDisposable
             Assert.Single(messages);
             Assert.True(form.IsDisposed);
         }
+
+        // The ports can't be listed: both lists are empty.
+        File.Delete(Path.Combine(machine, "ports"));
+        Directory.CreateDirectory(Path.Combine(machine, "ports"));
+        using (FrmPrinterPort form = new FrmPrinterPort())
+        {
+            Assert.Empty(Find<ListBox>(form, "lb_usbport").Items);
+            Assert.Empty(form.GetPortNames());
+        }
     }
 
     [Fact]
@@ -230,22 +239,26 @@ public class FrmPrinterPortTests : IDisposable
     public void CancelPrintJob_And_GetPrinterStatus()
     {
         Run("lpadmin", "-p " + Printer + " -E -v file:/dev/null");
+        Run("lpadmin", "-p Other -E -v file:/dev/null");
         Write("ports", "USB001");
         using (FrmPrinterPort form = new FrmPrinterPort())
         {
             Assert.Equal(-1, form.getPrinterStatus());
-            Run("cupsdisable", Printer);
+            Run("cupsdisable", Printer + " Other");
             try
             {
-                Run("lp", "-d " + Printer + " " + Path.Combine(machine, "ports"));
-                Run("lp", "-d " + Printer + " " + Path.Combine(machine, "ports"));
-                Assert.True(form.CancelPrintJob(0));
-                Assert.Equal("", Run("lpstat", "-o " + Printer));
+                // lp answers "request id is QUEUE-ID (1 file(s))".
+                string job = Run("lp", "-d " + Printer + " " + Path.Combine(machine, "ports")).Split(' ')[3];
+                Run("lp", "-d Other " + Path.Combine(machine, "ports"));
                 Assert.False(form.CancelPrintJob(0));
+                Assert.True(form.CancelPrintJob(int.Parse(job.Substring(job.LastIndexOf('-') + 1))));
+                Assert.Equal("", Run("lpstat", "-o " + Printer));
+                Assert.NotEqual("", Run("lpstat", "-o Other"));
             }
             finally
             {
                 Run("cupsenable", Printer);
+                Run("lpadmin", "-x Other");
             }
         }
     }
