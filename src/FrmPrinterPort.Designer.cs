@@ -159,7 +159,7 @@ namespace TT_1000
             // 
             // backgroundWorkerMain
             // 
-            this.backgroundWorkerMain.DoWork += new System.ComponentModel.DoWorkEventHandler(this.backgroundWorker1_DoWork);
+            this.backgroundWorkerMain.DoWork += new System.ComponentModel.DoWorkEventHandler(this.backgroundWorkerMain_DoWork);
             // 
             // progressBar1
             // 

@@ -562,7 +562,7 @@ namespace TT_1000
 
             }
         }
-        private void backgroundWorker1_DoWork(object sender, DoWorkEventArgs e)
+        private void backgroundWorkerMain_DoWork(object sender, DoWorkEventArgs e)
         {
             List<string> USBPorts = getUSBPorts();
             if (USBPorts.Count > 0)
