@@ -133,7 +133,7 @@ namespace TT_1000
 
         private List<string> getUSBPorts()
         {
-            List<string> USBPortss = new List<string>();
+            List<string> USBPorts = new List<string>();
             List<FrmPrinterPort.PortInfoResult> allPorts = GetPortInfos();
 
             foreach (FrmPrinterPort.PortInfoResult pResult in GetPortInfos())
@@ -142,11 +142,11 @@ namespace TT_1000
                 // USB100 does not.
                 if (pResult.pPortName.Contains("USB0") == true)
                 {
-                    USBPortss.Add(pResult.pPortName);
+                    USBPorts.Add(pResult.pPortName);
                 }
             }
 
-            return USBPortss;
+            return USBPorts;
         }
         private void fillPortList(string selected)
         {
