@@ -134,7 +134,6 @@ namespace TT_1000
         private List<string> getUSBPorts()
         {
             List<string> USBPorts = new List<string>();
-            List<FrmPrinterPort.PortInfoResult> allPorts = GetPortInfos();
 
             foreach (FrmPrinterPort.PortInfoResult pResult in GetPortInfos())
             {
@@ -150,7 +149,6 @@ namespace TT_1000
         }
         private void fillPortList(string selected)
         {
-            List<FrmPrinterPort.PortInfoResult> result = GetPortInfos();
             lb_usbport.Items.Clear();
             int idx = 0;
             int selIdx = -1;
@@ -241,8 +239,7 @@ namespace TT_1000
             var printers = searcher.Get();
             foreach (ManagementObject printer in printers)
             {
-                int pstatus = int.Parse(printer["ExtendedPrinterStatus"].ToString());
-                printerStatus = pstatus;
+                printerStatus = int.Parse(printer["ExtendedPrinterStatus"].ToString());
                 break;
             }
             return printerStatus;
@@ -298,7 +295,7 @@ namespace TT_1000
             {
                 // One byte more than reported is allocated, so a machine with no ports still gets
                 // a non-zero block (0 + 1 = 1 byte).
-                pPorts = Marshal.AllocHGlobal(Convert.ToInt32(pcbNeeded + 1));
+                pPorts = Marshal.AllocHGlobal(pcbNeeded + 1);
 
                 success = EnumPorts("", 2, pPorts, pcbNeeded, ref pcbNeeded, ref pcReturned);
                 if (success != 0)
@@ -363,7 +360,7 @@ namespace TT_1000
             success = EnumPorts("", 2, pPorts, 0, ref pcbNeeded, ref pcReturned);
             try
             {
-                pPorts = Marshal.AllocHGlobal(Convert.ToInt32(pcbNeeded + 1));
+                pPorts = Marshal.AllocHGlobal(pcbNeeded + 1);
 
                 success = EnumPorts("", 2, pPorts, pcbNeeded, ref pcbNeeded, ref pcReturned);
                 if (success != 0)
