@@ -135,7 +135,7 @@ namespace TT_1000
         {
             List<string> USBPorts = new List<string>();
 
-            foreach (FrmPrinterPort.PortInfoResult pResult in GetPortInfos())
+            foreach (PortInfoResult pResult in GetPortInfos())
             {
                 // This is a substring test, so USB001 and USB012 both match, while a name such as
                 // USB100 does not.
@@ -152,7 +152,7 @@ namespace TT_1000
             lb_usbport.Items.Clear();
             int idx = 0;
             int selIdx = -1;
-            foreach (FrmPrinterPort.PortInfoResult pResult in GetPortInfos())
+            foreach (PortInfoResult pResult in GetPortInfos())
             {
                 if (pResult.pPortName.Contains("USB0") == true)
                 {
@@ -278,14 +278,14 @@ namespace TT_1000
                 return string.Empty;
             }
         }
-        public List<FrmPrinterPort.PortInfoResult> GetPortInfos()
+        public List<PortInfoResult> GetPortInfos()
         {
             int success;
             int pcbNeeded = 0;
             int pcReturned = 0;
             IntPtr pPorts = IntPtr.Zero;
             IntPtr buffer = IntPtr.Zero;
-            List<FrmPrinterPort.PortInfoResult> result = new List<FrmPrinterPort.PortInfoResult>();
+            List<PortInfoResult> result = new List<PortInfoResult>();
             PORT_INFO_2[] portInfo2Arr = null;
 
             // The first call passes a zero-size buffer only to learn the size it needs in
@@ -319,7 +319,7 @@ namespace TT_1000
                 // the native buffer is freed.
                 for (int i = 0; i < pcReturned; ++i)
                 {
-                    FrmPrinterPort.PortInfoResult info = new FrmPrinterPort.PortInfoResult();
+                    PortInfoResult info = new PortInfoResult();
                     info.pPortName = portInfo2Arr[i].pPortName;
                     info.pDescription = portInfo2Arr[i].pDescription;
                     info.fPortType = portInfo2Arr[i].fPortType;
@@ -419,7 +419,7 @@ namespace TT_1000
             public string pPortName;
             public string pMonitorName;
             public string pDescription;
-            public FrmPrinterPort.PortType fPortType;
+            public PortType fPortType;
             internal int Reserved;
         }
 
@@ -441,7 +441,7 @@ namespace TT_1000
             public string pPortName;
             public string pMonitorName;
             public string pDescription;
-            public FrmPrinterPort.PortType fPortType;
+            public PortType fPortType;
             internal int Reserved;
         }
 
@@ -480,7 +480,7 @@ namespace TT_1000
                 message += "richiedere un riavvio del computer!";
                 message += " Continuare?";
                 DialogResult result = MessageBox.Show(message, "", MessageBoxButtons.YesNo);
-                if (result == System.Windows.Forms.DialogResult.Yes && !backgroundWorkerMain.IsBusy)
+                if (result == DialogResult.Yes && !backgroundWorkerMain.IsBusy)
                 {
                     backgroundWorkerMain.RunWorkerAsync();
                 }
@@ -637,7 +637,7 @@ namespace TT_1000
                     System.Threading.Thread.Sleep(100);
                     // PaperSize takes hundredths of an inch, so 98 × 213 is 0.98 × 2.13 in, about
                     // 24.9 × 54.1 mm.
-                    printDocument1.DefaultPageSettings.PaperSize = new System.Drawing.Printing.PaperSize("Custom", 98, 213);
+                    printDocument1.DefaultPageSettings.PaperSize = new PaperSize("Custom", 98, 213);
 
                     backgroundWorkerTestPrint.ReportProgress(50, report);
                     System.Threading.Thread.Sleep(100);
@@ -698,7 +698,7 @@ namespace TT_1000
                             printDocument1.PrinterSettings.PrinterName = setPort_2;
                             backgroundWorkerTestPrint.ReportProgress(20, report);
                             System.Threading.Thread.Sleep(100);
-                            printDocument1.DefaultPageSettings.PaperSize = new System.Drawing.Printing.PaperSize("Custom", 98, 213);
+                            printDocument1.DefaultPageSettings.PaperSize = new PaperSize("Custom", 98, 213);
                             backgroundWorkerTestPrint.ReportProgress(50, report);
                             System.Threading.Thread.Sleep(100);
 
@@ -752,7 +752,7 @@ namespace TT_1000
                     printDocument1.PrinterSettings.PrinterName = setPort;
                     backgroundWorkerTestPrint.ReportProgress(20, "set document size");
                     System.Threading.Thread.Sleep(100);
-                    printDocument1.DefaultPageSettings.PaperSize = new System.Drawing.Printing.PaperSize("Custom", 98, 213);
+                    printDocument1.DefaultPageSettings.PaperSize = new PaperSize("Custom", 98, 213);
                     backgroundWorkerTestPrint.ReportProgress(50, "send document to printer");
                     System.Threading.Thread.Sleep(100);
                     printDocument1.Print();
