@@ -212,7 +212,7 @@ namespace TT_1000
                     // Win32_PrintJob names have the form "printer, jobId". A name without a comma
                     // throws, and the catch then returns false even if the job was already
                     // deleted.
-                    int jobId = Convert.ToInt32(name.Split(Convert.ToChar(","))[1]);
+                    int jobId = Convert.ToInt32(name.Split(',')[1]);
                     if (jobId == printJobID)
                     {
                         mo.Delete();
